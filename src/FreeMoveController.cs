@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Arrow input is blocked while the in-game control panel is shown. Value true means the panel is
+/// on.
+/// </summary>
+public class FreeMoveController : MonoBehaviour
+{
+
+    public GameScreenController controller;
+
+    public CanvasGroup arrowsCanvasGroup;
+
+    public GameObject arrowPrefab;
+    public Transform arrowContainer;
+    public TextDisplayController displayController;
+    
+    private void Start() 
+    {
+        PlayerInGameMenu.onControlPanelSwitch += SwitchArrows;
+    }
+    
+    /// <summary>
+    /// Unsubscribes from the static event so it does not call back into a destroyed object.
+    /// </summary>
+    private void OnDestroy() 
+    {
+        PlayerInGameMenu.onControlPanelSwitch -= SwitchArrows;
+    }
+    
+    private void SwitchArrows(bool value)
+    {
+        arrowsCanvasGroup.interactable = !value;
+    }    
+}
