@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine's Color: an RGBA colour with components from 0 to 1.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static Color white => new Color(1f, 1f, 1f, 1f);
+
+        public static Color operator /(Color c, float d)
+        {
+            return new Color(c.r / d, c.g / d, c.b / d, c.a / d);
+        }
+    }
+}
