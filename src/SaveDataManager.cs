@@ -122,6 +122,8 @@ public class SaveDataManager : MonoBehaviour
 
     private void Start()
     {
+        if (loadSaveDataAtStart)
+            LoadSaveData();
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using System.Globalization;
+using System.Text;
 
 /// <summary>
 /// Scene-persistent singleton that holds the key-to-text dictionary for the current language and
