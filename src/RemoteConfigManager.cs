@@ -286,7 +286,9 @@ public class RemoteConfigManager : MonoBehaviour
                 }
             }
         }
-        else if (dataContainer.QueryType == Drive.QueryType.getTable)
+        else if (dataContainer.QueryType == Drive.QueryType.getTable
+              || dataContainer.QueryType == Drive.QueryType.createObject
+              || dataContainer.QueryType == Drive.QueryType.createObjects)
         {
             for (var i = 0; i < calls.Count; i++)
             {
