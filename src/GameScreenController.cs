@@ -250,7 +250,7 @@ public class GameScreenController : MonoBehaviour
     {
         SoundManager.StopVoice();
 
-        if(previousScreenToLoadReference != null)
+        if(!string.IsNullOrEmpty(previousScreenToLoadReference.AssetGUID))
         {
             GameScreensManager.instance.LoadScreen(previousScreenToLoadReference);
             return;

@@ -49,6 +49,7 @@ public class GameScreensManager : MonoBehaviour
 
         // Set before the new screen exists, as its OnEnable and conditions read it.
         previousScreenLoadedReference = currentScreenReference;
+        currentScreenReference = reference;
 
         GameObject screen = reference.InstantiateAsync(transform).WaitForCompletion();
 
@@ -57,7 +58,6 @@ public class GameScreensManager : MonoBehaviour
             currentScreen.Destroy();
         }
 
-        currentScreenReference = reference;
         currentScreen = screen.GetComponent<GameScreenController>();
         currentScreen.Loaded();
     }
