@@ -390,11 +390,11 @@ public class DnDAssociationController : MonoBehaviour
                 association.draggable.currentDrop.RemoveCurrentDraggable(association.draggable);
 
                 association.draggable.SetDropParent(association.dropable);
-            }
 
-            if (association.dropable.currentDragable.correctHighlight && association.dropable.currentDragable.badHighlight)
-            {
-                association.draggable.Highlight(false);
+                if (association.dropable.currentDragable.correctHighlight && association.dropable.currentDragable.badHighlight)
+                {
+                    association.draggable.Highlight(false);
+                }
             }
 
             association.draggable.DisableDragged();

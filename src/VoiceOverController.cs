@@ -74,7 +74,10 @@ public class VoiceOverController : MonoBehaviour
             //on regarde si il faut lancer une coroutine autoPLay qui attend la fin de la lecture du son et du subs
             //pour lancer la prochaine instruction
             if (autoRead)
+            {
+                StopCoroutine("AutoPlayOn");
                 StartCoroutine("AutoPlayOn");
+            }
         }
     }
 
