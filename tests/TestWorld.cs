@@ -1,0 +1,62 @@
+// The host side shared by the tests: one static engine world, reset before each test, with a
+// fresh save folder. Objects are built as a scene is: inactive, wired, then activated.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class TestWorld
+{
+    protected TestWorld()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        GameScreensManager.previousScreenLoadedReference = null;
+        SaveDataManager.userconfigData = null;
+    }
+
+    // An inactive object holding T, for wiring before Activate (or Engine.Play).
+    protected static T Make<T>(string name = null, Component parent = null) where T : Component
+    {
+        var go = new GameObject(name ?? typeof(T).Name);
+        go.SetActive(false);
+        if (parent != null)
+            go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    protected static T Activate<T>(T component) where T : Component
+    {
+        component.gameObject.SetActive(true);
+        return component;
+    }
+
+    // Steps frames of dt seconds until the condition holds; false when it never did.
+    protected static bool StepUntil(Func<bool> condition, float dt = 0.1f, int maxFrames = 600)
+    {
+        for (int i = 0; i < maxFrames && !condition(); i++)
+            Engine.Step(dt);
+        return condition();
+    }
+
+    protected static void Steps(int frames, float dt = 0.1f)
+    {
+        for (int i = 0; i < frames; i++)
+            Engine.Step(dt);
+    }
+
+    protected static AudioClip Clip(float seconds)
+    {
+        return AudioClip.Create("clip", (int)(seconds * 1000), 1, 1000, false);
+    }
+
+    protected static void Click(Selectable control)
+    {
+        ((IPointerClickHandler)control).OnPointerClick(new PointerEventData());
+    }
+}
