@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Jobs 22 and 23, and the scene helpers of ChapterScreensTests.
-public class ChapterCardsTests : TestWorld, IDisposable
+public class ChapterCardsTests : TestWorld
 {
     internal const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     static readonly Type[] Parts = { typeof(GameObject), typeof(Transform), typeof(Text), typeof(Image), typeof(Button), typeof(Animator), typeof(CanvasGroup) };
@@ -23,8 +23,6 @@ public class ChapterCardsTests : TestWorld, IDisposable
             }
         return c;
     }
-
-    public void Dispose() => Assert.Empty(Engine.Exceptions);
 
     internal static object Field(object o, string name) => o.GetType().GetField(name, All).GetValue(o);
 

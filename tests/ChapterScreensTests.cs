@@ -7,10 +7,8 @@ using UnityEngine.Video;
 using Xunit;
 using static ChapterCardsTests;
 
-public class ChapterScreensTests : TestWorld, System.IDisposable
+public class ChapterScreensTests : TestWorld
 {
-    public void Dispose() => Assert.Empty(Engine.Exceptions);
-
     static void Set(object o, string name, object value) => o.GetType().GetField(name, All).SetValue(o, value);
 
     static T Made<T>() where T : Component => Activate(Wire(Make<T>()));

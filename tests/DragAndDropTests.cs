@@ -163,7 +163,6 @@ public class DragAndDropTests : ActivityWorld
         Assert.Same(dnd.goodAnswerVoiceOver[0].audio, sound.voiceSource.clip);
         Assert.Equal(0, over);
         Assert.True(StepUntil(() => over == 1));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -191,7 +190,6 @@ public class DragAndDropTests : ActivityWorld
         Assert.True(new[] { a0, b0, fake }.All(c => Marked(c, false)));
         Assert.Same(dnd.badAnswerVoiceOver[0].audio, sound.voiceSource.clip);
         Assert.True(StepUntil(() => over == 1));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -229,7 +227,6 @@ public class DragAndDropTests : ActivityWorld
         Assert.Same(dnd.goodAnswerVoiceOver[0].audio, sound.voiceSource.clip);
         Assert.Equal(0, over);
         Assert.True(StepUntil(() => over == 1));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -250,7 +247,6 @@ public class DragAndDropTests : ActivityWorld
         Assert.True(Marked(y, false));
         Assert.False(dnd.validateAnswerBtn.gameObject.activeSelf);
         Assert.True(StepUntil(() => over == 1));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -285,6 +281,5 @@ public class DragAndDropTests : ActivityWorld
         Drag(second.draggable, second.dropable);
         Assert.Equal(1, over);
         Assert.Same(dnd.goodAnswerVoiceOver[0].audio, sound.voiceSource.clip);
-        Assert.Empty(Engine.Exceptions);
     }
 }

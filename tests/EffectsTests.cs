@@ -91,7 +91,6 @@ public class EffectsTests : TestWorld
         fade.gameObject.SetActive(false);
         Activate(fade);
         Assert.Equal((2, 0f), (begun, group.alpha));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -133,7 +132,6 @@ public class EffectsTests : TestWorld
         Assert.Equal(3, Flashes(() => overlay.activeSelf));
         other.HighlightXTime(0);
         Assert.Equal(0, Flashes(() => overlay.activeSelf));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -154,7 +152,6 @@ public class EffectsTests : TestWorld
         Assert.Equal(0, synced);
         Steps(1);
         Assert.Equal(1, synced);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -199,7 +196,6 @@ public class EffectsTests : TestWorld
         white.whiteValue = 1.5f;
         white.ChangeWhite();
         Assert.Equal((1f, 0f), (own.GetFloat("_Whitener"), shared.GetFloat("_Whitener")));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

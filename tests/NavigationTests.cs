@@ -120,7 +120,6 @@ public class NavigationTests : TestWorld
         Current.GoToMainMenu();
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.True(manager == null && PlayerManager.instance != null);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -149,7 +148,6 @@ public class NavigationTests : TestWorld
         Click(Nav(1));
         Click(Nav(0));
         Assert.Equal(A, manager.GetScreenId());
-        Assert.Empty(Engine.Exceptions);
     }
 
     static ScreenSummaryController.Screen Entry(string guid, bool always = false)
@@ -215,7 +213,6 @@ public class NavigationTests : TestWorld
         manager.LoadScreen(new Ref(B));
         selecter.gameObject.SetActive(false);
         Assert.False(Activate(selecter).button.interactable);
-        Assert.Empty(Engine.Exceptions);
     }
 
     static ScreenSummaryController.Chapter Chapter(bool always, params string[] guids)
@@ -260,7 +257,6 @@ public class NavigationTests : TestWorld
         Assert.True(chapters[3].chapter.screens[0].controller.button.interactable);
         Click(screens[1].button);
         Assert.Equal(C, manager.GetScreenId());
-        Assert.Empty(Engine.Exceptions);
     }
 
     static Cond If(Cond.Type type, ActionData action = null, string screen = "", bool result = true)
@@ -399,6 +395,5 @@ public class NavigationTests : TestWorld
         Engine.Step(0.1f);
         PlayerInGameMenu.instance.DisplayControlPanel(true);
         Assert.True(arrows.interactable);
-        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -117,7 +117,6 @@ public class QuizTests : ActivityWorld
         Assert.Equal(1, over);
         Assert.Equal(0.5f, PlayerManager.instance.playerAnswers["quiz"]);
         Assert.False(next.gameObject.activeSelf);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -148,6 +147,5 @@ public class QuizTests : ActivityWorld
         Click(quiz.validateAnswerBtn);
         Assert.Equal(1, over);
         Assert.Equal(0.5f, PlayerManager.instance.playerAnswers["quiz"]);
-        Assert.Empty(Engine.Exceptions);
     }
 }

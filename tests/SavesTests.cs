@@ -140,7 +140,6 @@ public class SavesTests : TestWorld
         Assert.Same(player, PlayerManager.instance);
         Assert.True(player != null && player.transform.parent == null);
         Assert.Equal(new[] { 1 }, player.actionsMade);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -162,7 +161,6 @@ public class SavesTests : TestWorld
         Assert.Equal("InGame", SceneManager.GetActiveScene().name);
         Assert.Equal("first", GameScreensManager.instance.GetScreenId());
         Assert.False(LoadingScreenManager.instance.loadingPanel.activeSelf);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -197,7 +195,6 @@ public class SavesTests : TestWorld
         menu.StartSaveGame();
         Assert.True(menu.saveError.activeSelf);
         Assert.Equal("second", Read().screenID);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -219,7 +216,6 @@ public class SavesTests : TestWorld
         Assert.False(player.subsEnabled);
         Assert.Equal("second", GameScreensManager.instance.GetScreenId());
         Assert.Null(saves.GetCurrentSaveInfos().screenID);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -231,6 +227,7 @@ public class SavesTests : TestWorld
         Engine.Step(0.1f);
 
         Assert.IsType<SerializationException>(Assert.Single(Engine.Exceptions));
+        Engine.Exceptions.Clear();
         Assert.Equal(new[] { 1 }, PlayerManager.instance.actionsMade);
         Assert.Equal("", SceneManager.GetActiveScene().name);
     }
@@ -272,7 +269,6 @@ public class SavesTests : TestWorld
         Assert.False(File.Exists(SavePath));
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "config.asf")));
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "GlobalInfos.asf")));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -293,7 +289,6 @@ public class SavesTests : TestWorld
             stats.statsTexts.Add(new UpdateStats.StatsTexts { text = Make<Text>("Stat", stats), data = data });
         Activate(stats).UpdateStatsTexts();
         Assert.Equal(new[] { "2", "1", "0" }, stats.statsTexts.Select(s => s.text.text));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -311,6 +306,5 @@ public class SavesTests : TestWorld
         saves.LoadSaveData();
         Assert.True(SaveDataManager.initialized);
         Assert.Equal("", SceneManager.GetActiveScene().name);
-        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -95,7 +95,6 @@ public class StoryTests : ActivityWorld
         Assert.Equal(5, starts);
         Click(next);
         Assert.Equal(1, over);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -130,7 +129,6 @@ public class StoryTests : ActivityWorld
         Assert.False(Page(manual, 2).activeSelf);
         Click(manual.nextScreenBtn);
         Assert.True(Page(manual, 2).activeSelf);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -160,6 +158,5 @@ public class StoryTests : ActivityWorld
         Assert.Equal(new[] { "10", "01" }, last.triggers);
         Assert.Equal("01", first.triggers.Last());
         Assert.Same(story.storyScreens[0].voiceOver[0].audio, sound.voiceSource.clip);
-        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -9,7 +9,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class TestWorld
+public abstract class TestWorld : IDisposable
 {
     protected TestWorld()
     {
@@ -18,6 +18,12 @@ public abstract class TestWorld
         Application.platform = RuntimePlatform.LinuxPlayer;
         GameScreensManager.previousScreenLoadedReference = null;
         SaveDataManager.userconfigData = null;
+    }
+
+    // A script's exception fails the test that led to it.
+    public void Dispose()
+    {
+        Assert.Empty(Engine.Exceptions);
     }
 
     // An inactive object holding T, for wiring before Activate (or Engine.Play).

@@ -62,7 +62,6 @@ public class TextsTests : TestWorld
         replacer.toLower = true;
         replacer.UpdateText("score");
         Assert.Equal("[{0} sur {1}]", text.text);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -87,7 +86,6 @@ public class TextsTests : TestWorld
         Assert.True(TextManager.KeyExists("title"));
         Assert.Same(manager, TextManager.INSTANCE);
         Assert.Equal("Ca etait deja", TextManager.RemoveDiacritics("Ça était déjà"));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -116,7 +114,6 @@ public class TextsTests : TestWorld
         Assert.Equal("<color=#f00>a<i>b</i></color>", "<color=#f00>a<i>bc</i></color>d".RichTextSubString(2));
         Assert.Equal(11, "<b>Hello</b> world".RichTextLength());
         Assert.Equal(3, "a<b".RichTextLength());
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -146,6 +143,5 @@ public class TextsTests : TestWorld
         Assert.Equal("Été", reader.display.text);
         reader.ShowEverythingWithoutAnimation();
         Assert.Equal("abcdefghijk ", reader.display.text);
-        Assert.Empty(Engine.Exceptions);
     }
 }

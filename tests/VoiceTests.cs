@@ -56,7 +56,6 @@ public class VoiceTests : TestWorld
         Assert.Equal(new[] { "Fade01", "Fade10" }, v.dialogueBoxAnimator.triggers);
         start.NewVoices();
         Assert.Equal(5, log.Count);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -84,7 +83,6 @@ public class VoiceTests : TestWorld
         v.gameObject.SetActive(false);
         Activate(v);
         Assert.Equal(new[] { "Fade01", "Fade10", "Fade10", "Fade01" }, v.dialogueBoxAnimator.triggers);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -116,6 +114,5 @@ public class VoiceTests : TestWorld
         Assert.True(sound.musicSource.isPlaying && sound.musicSource.clip == music);
         N.Current.LoadNextScreen();
         Assert.False(sound.musicSource.isPlaying || sound.musicSource.clip != null);
-        Assert.Empty(Engine.Exceptions);
     }
 }
