@@ -200,17 +200,21 @@ public class SavesTests : TestWorld
     [Fact]
     public void Continue_RestoresProgressAndResumesOnTheSavedScreenOnce()
     {
-        var save = new SaveDataManager.UserSaveDatas { screenID = "second", actionsMade = new[] { 3 }, dailyActionsMade = new int[0], screenWatched = new[] { "s1" }, subsEnabled = false };
+        var save = new SaveDataManager.UserSaveDatas { screenID = "second", actionsMade = new[] { 3 }, dailyActionsMade = new int[0], screenWatched = new[] { "s2" }, subsEnabled = false };
         save.counters.Add(3, 2);
         save.playerAnswers.Add("quiz", 0.5f);
         Write(save);
         var saves = Managers(true);
+        SceneManager.sceneLoaded += (s, m) => File.Delete(SavePath);
         SceneManager.sceneLoaded += BuildGame;
         Steps(2);
 
+        // The resumed screen was watched, so it autosaved itself as it enabled.
+        Assert.Equal("second", Read().screenID);
+
         var player = PlayerManager.instance;
         Assert.Equal(new[] { 3 }, player.actionsMade);
-        Assert.Equal(new[] { "s1" }, player.screensWatched);
+        Assert.Equal(new[] { "s2" }, player.screensWatched);
         Assert.Equal(2, player.counters[3]);
         Assert.Equal(0.5f, player.playerAnswers["quiz"]);
         Assert.False(player.subsEnabled);
