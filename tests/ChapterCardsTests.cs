@@ -37,20 +37,6 @@ public class ChapterCardsTests : TestWorld
         return root;
     }
 
-    // The narration chain: PlayerManager, SoundManager and a VoiceOverController with its subtitles.
-    internal static VoiceOverController Narrator()
-    {
-        Activate(Make<PlayerManager>());
-        var sound = Make<SoundManager>();
-        sound.musicSource = sound.effectsSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.voiceSource = sound.gameObject.AddComponent<AudioSource>();
-        Activate(sound);
-        var voices = Make<VoiceOverController>();
-        voices.dialogueText = Activate(Make<TextReader>("Subs", voices));
-        voices.enablingToggle = voices.gameObject.AddComponent<Toggle>();
-        return Activate(voices);
-    }
-
     internal static VoiceOver[] Lines(AudioClip clip) => new[] { new VoiceOver { audio = clip, subs = "line" } };
 
     internal static AudioClip Voice => SoundManager.instance.voiceSource.clip;

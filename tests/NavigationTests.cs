@@ -50,10 +50,7 @@ public class NavigationTests : TestWorld
     {
         new GameObject("Player").AddComponent<PlayerManager>();
         new GameObject("Save").AddComponent<SaveDataManager>();
-        var sound = new GameObject("Sound").AddComponent<SoundManager>();
-        sound.musicSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.voiceSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.effectsSource = sound.gameObject.AddComponent<AudioSource>();
+        Sound();
         new GameObject("Loading").AddComponent<LoadingScreenManager>().loadingPanel = new GameObject("Panel");
         new GameObject("Menu").AddComponent<PlayerInGameMenu>().controlPanel = new GameObject("ControlPanel");
         var manager = new GameObject("Screens").AddComponent<GameScreensManager>();

@@ -253,11 +253,7 @@ public class SavesTests : TestWorld
         Assert.Equal("second", saves.currentSaveDatas.screenID);
         Assert.Equal(1, saves.globalSaveDatas.counters[1]);
         Assert.Equal(1, SaveDataManager.userconfigData.language);
-        var sound = Make<SoundManager>();
-        sound.musicSource = Make<AudioSource>("Music", sound);
-        sound.voiceSource = Make<AudioSource>("Voice", sound);
-        sound.effectsSource = Make<AudioSource>("Effects", sound);
-        Activate(sound);
+        var sound = Sound();
         SoundManager.PlayMusic(Clip(5));
         SoundManager.PlayVoice(Clip(1), true);
         SoundManager.PlayEffect(Clip(1));

@@ -7,22 +7,12 @@ using Xunit;
 // The scene parts every activity needs: the player, the sound manager and the voice-over box.
 public abstract class ActivityWorld : TestWorld
 {
-    protected readonly SoundManager sound;
+    protected static SoundManager sound => SoundManager.instance;
     protected readonly VoiceOverController voices;
 
     protected ActivityWorld()
     {
-        Activate(Make<PlayerManager>());
-        sound = Make<SoundManager>();
-        sound.musicSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.voiceSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.effectsSource = sound.gameObject.AddComponent<AudioSource>();
-        Activate(sound);
-        voices = Make<VoiceOverController>();
-        voices.dialogueText = Activate(Make<TextReader>("Subs", voices));
-        voices.dialogueBoxAnimator = voices.gameObject.AddComponent<Animator>();
-        voices.enablingToggle = Activate(Make<Toggle>("SubsToggle", voices));
-        Activate(voices);
+        voices = Narrator();
     }
 
     protected static VoiceOver[] Lines(int count = 1)

@@ -36,6 +36,29 @@ public abstract class TestWorld : IDisposable
         return go.AddComponent<T>();
     }
 
+    // The scene's SoundManager with its music, voice and effects sources.
+    protected static SoundManager Sound()
+    {
+        var sound = Make<SoundManager>();
+        sound.musicSource = sound.gameObject.AddComponent<AudioSource>();
+        sound.voiceSource = sound.gameObject.AddComponent<AudioSource>();
+        sound.effectsSource = sound.gameObject.AddComponent<AudioSource>();
+        return Activate(sound);
+    }
+
+    // The narration chain: PlayerManager, SoundManager and a VoiceOverController with its subtitle
+    // reader, box animator and subtitle toggle.
+    protected static VoiceOverController Narrator()
+    {
+        Activate(Make<PlayerManager>());
+        Sound();
+        var voices = Make<VoiceOverController>();
+        voices.dialogueText = Activate(Make<TextReader>("Subs", voices));
+        voices.dialogueBoxAnimator = voices.gameObject.AddComponent<Animator>();
+        voices.enablingToggle = Activate(Make<Toggle>("SubsToggle", voices));
+        return Activate(voices);
+    }
+
     protected static T Activate<T>(T component) where T : Component
     {
         component.gameObject.SetActive(true);
