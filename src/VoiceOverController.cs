@@ -102,7 +102,7 @@ public class VoiceOverController : MonoBehaviour
             while (SoundManager.IsVoicePlaying())
                 yield return null;
         else
-            while (!dialogueText.over && SoundManager.IsVoicePlaying())
+            while (!dialogueText.over || SoundManager.IsVoicePlaying())
                 yield return null;
 
         if (playIndex >= 0 && playIndex < voiceOvers.Length)

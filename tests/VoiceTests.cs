@@ -37,15 +37,15 @@ public class VoiceTests : TestWorld
         VoiceOverController v = Dialogue(true);
         var start = Make<StartVoiceOverOnce>();
         start.voiceOverController = v;
-        start.voicesOver = new[] { Line("hi", 0.5f), Line("bye", 0.5f) };
+        start.voicesOver = new[] { Line("hi", 2), Line("bye", 0.5f) };
         Activate(start).NewVoices();
         AudioSource voice = SoundManager.instance.voiceSource;
         Text subtitle = v.dialogueText.display;
         Assert.True(voice.isPlaying && voice.clip == start.voicesOver[0].audio);
-        Assert.StartsWith(subtitle.text, "Hello there");
-        Assert.NotEqual("Hello there", subtitle.text);
+        Assert.Equal("He", subtitle.text);
         Assert.True(StepUntil(() => subtitle.text == "Hello there"));
         Assert.True(StepUntil(() => log.Contains("over hi")));
+        Assert.False(voice.isPlaying);
         Steps(2);
         Assert.DoesNotContain("start bye", log);
         Engine.Step(0.1f);
@@ -76,7 +76,8 @@ public class VoiceTests : TestWorld
         Engine.Step(0.1f);
         v.dialogueText.Stop();
         Steps(4);
-        Assert.Equal(new[] { "start hi", "start hi", "end", "start hi", "over hi", "start bye" }, log);
+        Assert.Equal(new[] { "start hi", "start hi", "end", "start hi" }, log);
+        Assert.True(StepUntil(() => log.Contains("start bye")));
         Click(v.enablingToggle);
         Assert.False(PlayerManager.instance.subsEnabled);
         PlayerManager.instance.subsEnabled = true;
