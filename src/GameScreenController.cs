@@ -93,7 +93,7 @@ public class GameScreenController : MonoBehaviour
             SoundManager.StopMusic();
         }
 
-        if(GameScreensManager.previousScreenLoadedReference != null || previousScreenToLoadReference != null)
+        if(GameScreensManager.previousScreenLoadedReference != null || !string.IsNullOrEmpty(previousScreenToLoadReference.AssetGUID))
         {            
             EnablePreviousScreenButton();
         }

@@ -22,7 +22,8 @@ public class NavigationTests : TestWorld
         return go.AddComponent<T>();
     }
 
-    // A screen prefab registered under its GUID: Nav holds Previous (0), Next (1) and Reload (2).
+    // A screen prefab registered under its GUID: Nav holds Previous (0, closed until the screen
+    // opens it), Next (1) and Reload (2).
     internal static GameScreenController Screen(string guid, string next = "", Action<GameScreenController> wire = null)
     {
         var s = Make<GameScreenController>(guid);
@@ -36,6 +37,7 @@ public class NavigationTests : TestWorld
             fields.Add(Add<Button>((Component)fields[1], "Button"));
             ((Button)fields[fields.Count - 1]).onClick.AddListener(call);
         }
+        ((Button)fields[2]).interactable = false;
         string[] names = { "screenGroup", "navigationGroup", "previousScreenBtn", "nextScreenBtn", "reloadScreenBtn" };
         for (int i = 0; i < 5; i++)
             typeof(GameScreenController).GetField(names[i], BindingFlags.NonPublic | BindingFlags.Instance).SetValue(s, fields[i]);
@@ -98,6 +100,7 @@ public class NavigationTests : TestWorld
         Assert.False(GameObject.Find("Panel"));
         Assert.True(first.GetComponent<CanvasGroup>().interactable);
         Assert.Equal(1, loads);
+        Assert.False(Nav(0).interactable);
         Click(Nav(1));
         Assert.Same(first, Current);
         first.EnableNextScreenButton();
