@@ -20,6 +20,9 @@ public class FreeMoveController : MonoBehaviour
     private void Start() 
     {
         PlayerInGameMenu.onControlPanelSwitch += SwitchArrows;
+        // The screen's OnEnable has already shown or hidden the panel.
+        if (PlayerInGameMenu.instance != null)
+            SwitchArrows(PlayerInGameMenu.instance.controlPanel.activeSelf);
     }
     
     /// <summary>

@@ -368,9 +368,10 @@ public class NavigationTests : TestWorld
     [Fact]
     public void ControlPanel_ShowsPerScreenAndLocksFreeMoveArrows()
     {
-        Screen(A, B, s => s.displayControlPanel = true);
+        Screen(A, B);
         Screen(B, C, s =>
         {
+            s.displayControlPanel = true;
             var move = Add<FreeMoveController>(s, "FreeMove");
             move.controller = s;
             move.arrowsCanvasGroup = Add<CanvasGroup>(move, "Arrows");
@@ -379,14 +380,12 @@ public class NavigationTests : TestWorld
         Scene(A);
         Engine.Step(0.1f);
         GameObject panel = PlayerInGameMenu.instance.controlPanel;
-        Assert.True(panel.activeSelf);
+        Assert.False(panel.activeSelf);
         Current.EnableNextScreenButton();
         Click(Nav(1));
         Engine.Step(0.1f);
-        Assert.False(panel.activeSelf);
+        Assert.True(panel.activeSelf);
         CanvasGroup arrows = Current.GetComponentInChildren<FreeMoveController>().arrowsCanvasGroup;
-        Assert.True(arrows.interactable);
-        PlayerInGameMenu.instance.DisplayControlPanel(true);
         Assert.False(arrows.interactable);
         PlayerInGameMenu.instance.DisplayControlPanel(false);
         Assert.True(arrows.interactable);
