@@ -120,6 +120,18 @@ public class ThromboChap1_21_DnDDraggable : DnDAssociationDraggable
 
     }
 
+    public override void DisableDropped()
+    {
+        droppedView.SetActive(false);
+        draggedView.SetActive(true);
+    }
+
+    public override void DisableDragged()
+    {
+        droppedView.SetActive(true);
+        draggedView.SetActive(false);
+    }
+
     
     
 }

@@ -145,9 +145,9 @@ public class ChapterCardsTests : TestWorld
         Run(quiz);
 
         Drag(thrombo, slot0);
-        Assert.False(thrombo.shadow.activeSelf);
+        Assert.True(Dropped(thrombo) && !thrombo.shadow.activeSelf);
         Drag(thrombo, null);
-        Assert.True(thrombo.shadow.activeSelf);
+        Assert.True(!Dropped(thrombo) && thrombo.shadow.activeSelf);
         Drag(c24, slot0);
         Assert.False(Dropped(c24));
         Drag(c24, slot1);
