@@ -98,6 +98,13 @@ public class RemoteSheetsTests : IDisposable
             + "{\"key\":\"a\",\"value\":\"1\"},{\"key\":\"b\",\"value\":\"2\"}]", answers["after"]);
         Assert.Contains("\"lang\"", File.ReadAllText(file));
         Assert.Empty(RemoteConfigManager.calls);
+
+        RemoteConfigManager.Create(Ask("empty", "Config", json: ""));
+        StepUntil(() => errors.Count > 0);
+        RemoteConfigManager.GetValue(Ask("again", "Config", "value", "lang"));
+        StepUntil(() => answers.ContainsKey("again"));
+        Assert.Single(errors);
+        Assert.Equal("fr", answers["again"]);
     }
 
     [Fact]

@@ -62,7 +62,17 @@ namespace SheetsService
                 string body = new StreamReader(context.Request.InputStream).ReadToEnd();
                 var form = body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('='))
                     .ToDictionary(p => WebUtility.UrlDecode(p[0]), p => WebUtility.UrlDecode(p.Length > 1 ? p[1] : ""));
-                byte[] answer = Encoding.UTF8.GetBytes(Answer(form).ToString(Formatting.None));
+                JObject reply;
+                try
+                {
+                    reply = Answer(form);
+                }
+                catch (Exception e)
+                {
+                    // A request it cannot carry out, such as a create with empty json, gets an error.
+                    reply = new JObject { ["result"] = "ERROR", ["msg"] = e.Message };
+                }
+                byte[] answer = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
                 context.Response.ContentType = "application/json";
                 context.Response.OutputStream.Write(answer, 0, answer.Length);
                 context.Response.Close();
