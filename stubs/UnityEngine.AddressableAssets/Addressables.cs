@@ -2,7 +2,6 @@
 // catalogue (Addressables.Register) says which prefab that is. Loading completes at once.
 using System;
 using System.Collections.Generic;
-using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace UnityEngine.AddressableAssets
 {
@@ -10,7 +9,7 @@ namespace UnityEngine.AddressableAssets
     public class AssetReferenceGameObject
     {
         [SerializeField]
-        private string m_AssetGUID = "";
+        private string guid = "";
 
         public AssetReferenceGameObject()
         {
@@ -18,17 +17,17 @@ namespace UnityEngine.AddressableAssets
 
         public AssetReferenceGameObject(string guid)
         {
-            m_AssetGUID = guid;
+            this.guid = guid;
         }
 
-        public string AssetGUID => m_AssetGUID;
+        public string AssetGUID => guid;
 
         // An unknown GUID is logged and gives a null Result, as in Unity.
         public AsyncOperationHandle<GameObject> InstantiateAsync(Transform parent = null)
         {
-            if (!Addressables.catalogue.TryGetValue(m_AssetGUID, out GameObject prefab))
+            if (!Addressables.catalogue.TryGetValue(guid, out GameObject prefab))
             {
-                Engine.Log(new KeyNotFoundException("No prefab registered for the GUID '" + m_AssetGUID + "'."));
+                Engine.Log(new KeyNotFoundException("No prefab registered for the GUID '" + guid + "'."));
                 return new AsyncOperationHandle<GameObject>(null);
             }
             return new AsyncOperationHandle<GameObject>(Object.Instantiate(prefab, parent));
@@ -51,10 +50,7 @@ namespace UnityEngine.AddressableAssets
             catalogue.Clear();
         }
     }
-}
 
-namespace UnityEngine.ResourceManagement.AsyncOperations
-{
     public struct AsyncOperationHandle<TObject>
     {
         internal AsyncOperationHandle(TObject result)
@@ -63,8 +59,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         }
 
         public TObject Result { get; }
-
-        public bool IsDone => true;
 
         public TObject WaitForCompletion()
         {

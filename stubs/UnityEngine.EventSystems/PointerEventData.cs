@@ -33,11 +33,6 @@ namespace UnityEngine.EventSystems
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
     public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);

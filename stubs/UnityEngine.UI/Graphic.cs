@@ -22,17 +22,17 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         [SerializeField]
-        string m_Text = "";
+        string content = "";
         public int fontSize = 14;
 
         public string text
         {
-            get { return m_Text; }
-            set { m_Text = value ?? ""; }
+            get { return content; }
+            set { content = value ?? ""; }
         }
 
         // No font is measured: each line of the text is fontSize high, and lines do not wrap.
-        public float preferredHeight => m_Text.Length == 0 ? 0f : m_Text.Split('\n').Length * fontSize;
+        public float preferredHeight => content.Length == 0 ? 0f : content.Split('\n').Length * fontSize;
     }
 
     public class Image : Graphic

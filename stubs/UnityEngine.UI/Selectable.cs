@@ -41,17 +41,12 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public UnityEvent onClick = new UnityEvent();
 
         public void OnPointerClick(PointerEventData eventData)
         {
             if (IsClickable())
                 onClick.Invoke();
-        }
-
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
         }
     }
 }

@@ -16,16 +16,8 @@ namespace UnityEngine.UI
             return isActiveAndEnabled;
         }
 
-        // One shadow copy under the original mesh.
         public virtual void ModifyMesh(VertexHelper vh)
         {
-            if (!IsActive())
-                return;
-            List<UIVertex> verts = new List<UIVertex>();
-            vh.GetUIVertexStream(verts);
-            ApplyShadow(verts, effectColor, 0, verts.Count, effectDistance.x, effectDistance.y);
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(verts);
         }
 
         // Shifts the block [start, end) by (x, y) in the colour and appends an unshifted copy of it

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.UI's Toggle and ToggleGroup: onValueChanged is raised when isOn changes,
 // and a toggle turned on turns the other toggles of its group off.
-using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -10,36 +9,36 @@ namespace UnityEngine.UI
     public class Toggle : Selectable, IPointerClickHandler
     {
         [SerializeField]
-        bool m_IsOn;
+        bool on;
         [SerializeField]
-        ToggleGroup m_Group;
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        ToggleGroup toggleGroup;
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
         public bool isOn
         {
-            get { return m_IsOn; }
+            get { return on; }
             set
             {
-                if (m_IsOn == value)
+                if (on == value)
                     return;
-                m_IsOn = value;
-                if (value && m_Group != null)
-                    m_Group.NotifyToggleOn(this);
+                on = value;
+                if (value && toggleGroup != null)
+                    toggleGroup.NotifyToggleOn(this);
                 onValueChanged.Invoke(value);
             }
         }
 
         public ToggleGroup group
         {
-            get { return m_Group; }
+            get { return toggleGroup; }
             set
             {
-                if (m_Group != null)
-                    m_Group.toggles.Remove(this);
-                m_Group = value;
+                if (toggleGroup != null)
+                    toggleGroup.toggles.Remove(this);
+                toggleGroup = value;
                 Register();
-                if (m_IsOn && m_Group != null)
-                    m_Group.NotifyToggleOn(this);
+                if (on && toggleGroup != null)
+                    toggleGroup.NotifyToggleOn(this);
             }
         }
 
@@ -51,19 +50,14 @@ namespace UnityEngine.UI
 
         void Register()
         {
-            if (m_Group != null && !m_Group.toggles.Contains(this))
-                m_Group.toggles.Add(this);
+            if (toggleGroup != null && !toggleGroup.toggles.Contains(this))
+                toggleGroup.toggles.Add(this);
         }
 
         public void OnPointerClick(PointerEventData eventData)
         {
             if (IsClickable())
                 isOn = !isOn;
-        }
-
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
         }
     }
 

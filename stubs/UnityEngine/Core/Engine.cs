@@ -266,11 +266,7 @@ namespace UnityEngine
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
         {
             var map = new Dictionary<Object, Object>();
-            GameObject clone = null;
-            if (original is ScriptableObject)
-                map[original] = (Object)Activator.CreateInstance(original.GetType(), true);
-            else
-                clone = CloneTree(original as GameObject ?? ((Component)original).gameObject, map);
+            GameObject clone = CloneTree(original as GameObject ?? ((Component)original).gameObject, map);
             map[original].name = original.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (!(pair.Key is GameObject || pair.Key is Transform))
@@ -279,11 +275,8 @@ namespace UnityEngine
                         f.SetValue(pair.Value, Copy(f.GetValue(pair.Key), map, 0));
                     Defaults(pair.Value, 0);
                 }
-            if (clone != null)
-            {
-                clone.transform.SetParent(parent, worldPositionStays);
-                SyncTree(clone);
-            }
+            clone.transform.SetParent(parent, worldPositionStays);
+            SyncTree(clone);
             return map[original];
         }
 

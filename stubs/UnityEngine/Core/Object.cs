@@ -49,11 +49,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null, false);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return Instantiate(original, parent, false);

@@ -11,9 +11,6 @@ namespace UnityEngine
 
         public static float time => (float)clock;
 
-        // There is no time scale, so the unscaled clock is the same clock.
-        public static float unscaledTime => (float)clock;
-
         public static float deltaTime { get; internal set; }
     }
 
