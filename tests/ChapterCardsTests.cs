@@ -6,7 +6,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 22 and 23, and the scene helpers of ChapterScreensTests.
+// The chapter cards (the Chap21, Chap24, Chap61, Chap61_old, Chap62 and ThromboChap1_21 draggables,
+// reset by ImmunopolisChapter1_6_1 and 1_6_2), Chap23Screen1's drop to listen, and the scene
+// helpers of ChapterScreensTests.
 public class ChapterCardsTests : TestWorld
 {
     internal const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

@@ -135,7 +135,7 @@ public class EffectsTests : TestWorld
     }
 
     [Fact]
-    public void DelayedButtons_FireTheSynchroniserOnceBothAreIn()
+    public void DelayedButtons_FireTheSynchroniserOnEveryCallFromTheNth()
     {
         var sync = Make<Synchroniser>();
         int synced = 0;
@@ -148,28 +148,10 @@ public class EffectsTests : TestWorld
         Activate(sync);
         Click(Activate(early));
         Click(Activate(late));
+        Click(late);
         Steps(10);
         Assert.Equal(0, synced);
         Steps(1);
-        Assert.Equal(1, synced);
-    }
-
-    [Fact]
-    public void Synchroniser_FiresOnEveryCallFromTheNth_AndEachDelayedClickInvokes()
-    {
-        var sync = Make<Synchroniser>();
-        int synced = 0;
-        sync.nSync = 3;
-        sync.onSynced.AddListener(() => synced++);
-        var delay = Delay(0.5f, sync.Sync);
-        Engine.Play();
-        Activate(sync);
-        sync.Sync();
-        sync.Sync();
-        Activate(delay).Click();
-        delay.Click();
-        Assert.Equal(0, synced);
-        Steps(6);
         Assert.Equal(2, synced);
     }
 

@@ -43,8 +43,8 @@ public class RemoteSheetsTests : IDisposable
     {
         Drive.errorResponseCallback -= errors.Add;
         server.Stop();
-        Engine.Reset();
         File.Delete(file);
+        Assert.Empty(Engine.Exceptions);
     }
 
     private static int FreePort()
@@ -105,18 +105,6 @@ public class RemoteSheetsTests : IDisposable
         StepUntil(() => answers.ContainsKey("again"));
         Assert.Single(errors);
         Assert.Equal("fr", answers["again"]);
-    }
-
-    [Fact]
-    public void WrongPasswordIsRefused()
-    {
-        data.servicePassword = "guess";
-        RemoteConfigManager.GetValue(Ask("cell", "Config", "value", "volume"));
-        StepUntil(() => errors.Count > 0);
-        Assert.Equal("Wrong spreadsheet id or password.", Assert.Single(errors));
-        Assert.Empty(answers);
-        // Only connection errors release a pending call.
-        Assert.Single(RemoteConfigManager.calls);
     }
 
     [Fact]

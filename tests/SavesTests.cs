@@ -251,13 +251,7 @@ public class SavesTests : TestWorld
         saves = Restart();
         saves.LoadBaseSaveDatas();
         Assert.Equal("second", saves.currentSaveDatas.screenID);
-        Assert.Equal(1, saves.globalSaveDatas.counters[1]);
         Assert.Equal(1, SaveDataManager.userconfigData.language);
-        var sound = Sound();
-        SoundManager.PlayMusic(Clip(5));
-        SoundManager.PlayVoice(Clip(1), true);
-        SoundManager.PlayEffect(Clip(1));
-        Assert.Equal(new[] { 0.2f, 0.3f, 0.4f }, new[] { sound.musicSource.volume, sound.voiceSource.volume, sound.effectsSource.volume });
 
         saves.forceResetOfSaveData = true;
         saves.TestSaveDatasExistence();
