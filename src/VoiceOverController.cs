@@ -94,7 +94,7 @@ public class VoiceOverController : MonoBehaviour
             PlayNextVoice();
     }
 
-    //on autorise le player à interrompre la lecture, il passera au son suivant.
+    // A subtitle the player skips still waits for the end of its voice before the next line.
     IEnumerator AutoPlayOn()
     {
         //on attend que le son fonctionne si besoin
