@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Seven topic folders. Opening one plays its voices and hides the button panel until
-/// `FolderSeenAnim` brings the panel back.
+/// `FolderSeenAnim` brings the panel back, and raises `onAllScreenWatched` once every folder has been seen.
 /// </summary>
 public class Chap22Screen3Controller : MonoBehaviour
 {
@@ -119,5 +119,9 @@ public class Chap22Screen3Controller : MonoBehaviour
         buttonsPanel.SetActive(true);
         Boutons[currentIndex].IsDone.SetTrigger("IsDone");
 
+        if (watched.Count == folders.Length)
+        {
+            onAllScreenWatched.Invoke();
+        }
     }
 }

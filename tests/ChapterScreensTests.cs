@@ -93,6 +93,16 @@ public class ChapterScreensTests : TestWorld
         Click(desk.closeFolderButton.GetComponent<Button>());
         Assert.True(desk.buttonsPanel.activeSelf && desk.consigneGlobale.activeSelf && !desk.consigneDossierOuvert.activeSelf);
         Assert.Equal(new[] { "IsDone" }, desk.Boutons.SelectMany(b => b.IsDone.triggers));
+
+        int allSeen = 0;
+        desk.onAllScreenWatched.AddListener(() => allSeen++);
+        foreach (int i in new[] { 0, 1, 2, 4, 5, 6 })
+        {
+            Assert.Equal(0, allSeen);
+            Click(buttons[i]);
+            Click(desk.closeFolderButton.GetComponent<Button>());
+        }
+        Assert.Equal(1, allSeen);
     }
 
     [Fact]
