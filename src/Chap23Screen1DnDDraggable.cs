@@ -20,16 +20,14 @@ public class Chap23Screen1DnDDraggable : DnDDraggable
 
     public override void OnBeginDrag(PointerEventData eventData)
     {
-        // Reset before the base call, so the removal below always targets the original drop area.
-        currentDrop = originalDrop;
-
-
         base.OnBeginDrag(eventData);
 
         if (isDragged && currentDrop)
         {
             currentDrop.RemoveCurrentDraggable(this);
         }
+        // Reset once the area holding the item has let it go.
+        currentDrop = originalDrop;
         // A release with no new drop sends the item back to the original placeholder.
         parentToReturnTo = originalDrop.placeHolder;
     }

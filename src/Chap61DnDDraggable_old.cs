@@ -39,13 +39,12 @@ public class Chap61DnDDraggable_old : DnDDraggable {
     }
 
     /// <summary>
-    /// Unlike the newer classes, currentDrop is reset before the base drag, so the removal below
-    /// acts on the original drop.
+    /// As in the newer classes, currentDrop is reset after the removal below, which acts on the
+    /// drop actually holding the item.
     /// </summary>
     public override void OnBeginDrag(PointerEventData eventData) {
         shadow.SetActive(false);
         DisableDropped();
-        currentDrop = originalDrop;
         base.OnBeginDrag(eventData);
 
         // If it has already been dropped, it has been added on the list of current drops. We shall
@@ -53,6 +52,7 @@ public class Chap61DnDDraggable_old : DnDDraggable {
         if (isDragged && currentDrop != null) {
             currentDrop.RemoveCurrentDraggable(this);
         }
+        currentDrop = originalDrop;
 
         parentToReturnTo = originalDrop.placeHolder;
     }

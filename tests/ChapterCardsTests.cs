@@ -130,6 +130,7 @@ public class ChapterCardsTests : TestWorld
         Assert.True(Dropped(old) && !old.shadow.activeSelf);
         Drag(old, null);
         Assert.True(!Dropped(old) && old.shadow.activeSelf && old.transform.parent == home.transform);
+        Assert.DoesNotContain(old, target.currentDragables);
     }
 
     [Fact]
@@ -186,6 +187,7 @@ public class ChapterCardsTests : TestWorld
         Drag(cards[0], cards[1].targetDropArea);
         Assert.Null(Voice);
         Drag(cards[0], cards[0].targetDropArea);
+        Assert.Empty(((DnDDropable)cards[1].targetDropArea).currentDragables);
         Assert.Same(game.screens[0].voices[0].audio, Voice);
         Assert.Equal("heart", game.nameDisplay.text);
         Steps(20);
