@@ -43,8 +43,8 @@ public class ImmunopolisChapter1_3 : MonoBehaviour {
 
 	/// <summary>
 	/// Starts on entry 0 and counts it as seen; needs at least two entries. The counter starts as
-	/// the literal "13", while later updates use Count minus index, so they agree only for 13
-	/// entries.
+	/// the literal "13", while later updates count the entries not yet seen, so they agree only for
+	/// 13 entries.
 	/// </summary>
 	void Start(){
 		organsSeen.Add(0);
@@ -159,8 +159,8 @@ public class ImmunopolisChapter1_3 : MonoBehaviour {
 		centerImageButton.GetComponent<StartVoiceOver>().voicesOver = organes[index].voicesOver;
 
 		organes[index].textController.MetroOn();
-		// Example: 13 entries at index 3 shows 10; this counts position, not entries still unseen.
-		organsLeft.text = (organes.Count - index).ToString();
+		// Entries still unseen before this one is marked seen: 13 entries with 3 seen show 10.
+		organsLeft.text = (organes.Count - organsSeen.Count).ToString();
 
 		if(!organsSeen.Contains(index)){
 			organsSeen.Add(index);

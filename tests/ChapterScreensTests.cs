@@ -128,7 +128,7 @@ public class ChapterScreensTests : TestWorld
 
         Click(left);
         Assert.Same(organs[12].sprite, face.sprite);
-        Assert.Equal("1", wheel.organsLeft.text);
+        Assert.Equal("12", wheel.organsLeft.text);
         for (int i = 0; i < 12; i++)
         {
             wheel.AnimationEnd();
@@ -137,7 +137,7 @@ public class ChapterScreensTests : TestWorld
             Assert.Same(organs[i].sprite, face.sprite);
         }
         Assert.Equal(1, over);
-        Assert.Equal("2", wheel.organsLeft.text);
+        Assert.Equal("1", wheel.organsLeft.text);
         Assert.Equal(new[] { organs[11] }, organs.Where(o => o.textController.textPanel.activeSelf));
         wheel.AnimationEnd();
         Click(centre);
