@@ -155,6 +155,9 @@ public class ScreenQCMController : MonoBehaviour
         //nettoyage de l'affichage précédent
         foreach (Transform child in answerContainer)
         {
+            // The current question's own controllers are kept and refreshed below.
+            if (Array.Exists(questions[playIndex].answers, a => a.controller != null && a.controller.transform == child))
+                continue;
             // Destroy is deferred and not allowed outside play mode, so the editor path uses
             // DestroyImmediate.
             if (Application.isPlaying)
@@ -267,7 +270,8 @@ public class ScreenQCMController : MonoBehaviour
                 // line.
                 validateAnswerBtn.interactable = false;
                 //on lui montre ses mauvaises réponses
-                questions[playIndex].HighlightPlayersBadAnswers();
+                if (questions[playIndex].showBadAnswersOnFail)
+                    questions[playIndex].HighlightPlayersBadAnswers();
                 //on peut lire les phrases liées
                 if (questions[playIndex].retryAnswerVoiceOver != null && questions[playIndex].retryAnswerVoiceOver.Length > 0)
                 {

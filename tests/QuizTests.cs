@@ -71,6 +71,9 @@ public class QuizTests : ActivityWorld
         Button validate = quiz.validateAnswerBtn, next = quiz.nextQuestionBtn;
         Assert.Equal("question", quiz.questionDisplay.text);
         Assert.Equal("answer1", quiz.questions[0].answers[1].controller.answerText.text);
+        // The preview button in play refreshes the answers it already has.
+        quiz.DisplayFirstQuestion();
+        Engine.Step(0.1f);
         Assert.Equal(3, quiz.answerContainer.childCount);
         quiz.ReadFirstQuestion();
         Assert.Same(quiz.questions[0].questionVoiceOver[0].audio, sound.voiceSource.clip);
