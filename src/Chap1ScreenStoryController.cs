@@ -84,6 +84,8 @@ public class Chap1ScreenStoryController : ScreenStoryController
 
     public override void SetPreviousScreen()
     {
+        // Going back, the story is no longer over.
+        isOver = false;
         if (playIndex == storyScreens.Length - 1) //if this is the last index, allow textAnim over
         {
             nextScreenBtn.gameObject.SetActive(true);
@@ -133,6 +135,10 @@ public class Chap1ScreenStoryController : ScreenStoryController
         voiceOverController.SetNewVoices(storyScreens[playIndex].voiceOver);
         voiceOverController.PlayNextVoice();
 
+        if (!allowPlayerSkip)
+        {
+            nextScreenBtn.interactable = storyScreens[playIndex].seen;
+        }
         onScreenStart.Invoke();
     }
 

@@ -44,8 +44,14 @@ public class ScreenStoryController : MonoBehaviour
 
     private void OnEnable()
     {
-        // -1 so the first SetNextScreen shows index 0. Re-enabling restarts from the first screen.
+        // -1 so the first SetNextScreen shows index 0. Re-enabling restarts from the first screen,
+        // with every screen hidden again.
         playIndex = -1;
+        isOver = false;
+        foreach(StoryScreen s in storyScreens)
+        {
+            s.screen.SetActive(false);
+        }
     }
 
     public virtual void SetNextScreen()
@@ -69,6 +75,9 @@ public class ScreenStoryController : MonoBehaviour
         else
         {
             storyScreens[playIndex].screen.SetActive(true);
+            // The screen left behind is hidden unless previous screens are kept.
+            if (!keepPreviousScreens && playIndex > 0)
+                storyScreens[playIndex - 1].screen.SetActive(false);
             voiceOver = false;
             voiceOverController.SetNewVoices(storyScreens[playIndex].voiceOver);
             voiceOverController.PlayNextVoice();
@@ -86,9 +95,13 @@ public class ScreenStoryController : MonoBehaviour
     public virtual void SetPreviousScreen()
     {
         //on reinitialise l'arret du storyreader. en fonction de l'index, on vera si il est vraiment arrété
+        isOver = false;
         if (playIndex == storyScreens.Count() - 1)
             nextScreenBtn.gameObject.SetActive(true);
 
+        // The screen being left is hidden, so the one before it shows; the first screen stays.
+        if (playIndex > 0 && playIndex < storyScreens.Length)
+            storyScreens[playIndex].screen.SetActive(false);
         //on met en route l'affichage du nouveau screen
         playIndex--;
         //vérifie que c'est le premier screen
@@ -99,6 +112,9 @@ public class ScreenStoryController : MonoBehaviour
         voiceOver = false;
         voiceOverController.SetNewVoices(storyScreens[playIndex].voiceOver);
         voiceOverController.PlayNextVoice();
+        // As in SetNextScreen: Next opens at once on a screen already seen.
+        if(!allowPlayerSkip)
+            nextScreenBtn.interactable = storyScreens[playIndex].seen;
         onScreenStart.Invoke();
     }
 

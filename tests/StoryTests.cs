@@ -69,12 +69,13 @@ public class StoryTests : ActivityWorld
         Assert.Equal(1, voicesEnd);
 
         Click(next);
-        Assert.True(Page(story, 1).activeSelf);
+        Assert.True(Page(story, 1).activeSelf && !Page(story, 0).activeSelf);
         Assert.True(story.storyScreens[0].seen);
         Assert.False(next.interactable);
 
         // Back to the first page mid-voice: its voice plays again; being seen, one click skips it.
         Click(previous);
+        Assert.True(Page(story, 0).activeSelf && !Page(story, 1).activeSelf);
         Assert.Same(story.storyScreens[0].voiceOver[0].audio, sound.voiceSource.clip);
         Click(next);
         Assert.Same(story.storyScreens[1].voiceOver[0].audio, sound.voiceSource.clip);
@@ -85,6 +86,18 @@ public class StoryTests : ActivityWorld
         Assert.Equal(5, starts);
         Click(next);
         Assert.Equal(1, over);
+
+        // Back from the end: the page before was seen, so Next opens at once and the story goes on.
+        Click(previous);
+        Click(next);
+        Assert.True(Page(story, 2).activeSelf);
+        Assert.True(StepUntil(() => over == 2));
+        // Re-enabled, it starts over from hidden pages.
+        story.gameObject.SetActive(false);
+        Activate(story).SetNextScreen();
+        Assert.False(Page(story, 2).activeSelf);
+        Click(next);
+        Assert.True(Page(story, 1).activeSelf);
     }
 
     [Fact]
@@ -141,12 +154,16 @@ public class StoryTests : ActivityWorld
         Assert.False(Page(story, 1).activeSelf);
         Assert.Equal(new[] { "10" }, last.triggers);
 
+        Steps(20);
         story.PreviousBtnClick();
-        Assert.True(Page(story, 1).activeSelf);
+        Assert.True(Page(story, 1).activeSelf && story.nextScreenBtn.interactable);
         story.PreviousBtnClick();
         Assert.False(Page(story, 1).activeSelf);
         Assert.Equal(new[] { "10", "01" }, last.triggers);
         Assert.Equal("01", first.triggers.Last());
         Assert.Same(story.storyScreens[0].voiceOver[0].audio, sound.voiceSource.clip);
+        // Back on a seen page after the end, Next goes on at once.
+        Click(story.nextScreenBtn);
+        Assert.True(Page(story, 1).activeSelf);
     }
 }
