@@ -50,7 +50,7 @@ public class SummaryScreenController : MonoBehaviour
     [Button]
     public void Set()
     {
-        screenTitle.text = screen.title;
+        screenTitle.text = TextManager.GetValue(screen.title);
     }
 
     //appelé par le button, charge le screen correspondant à la donnée

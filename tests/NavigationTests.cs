@@ -257,6 +257,8 @@ public class NavigationTests : TestWorld
         Assert.True(chapters[3].chapter.screens[0].controller.button.interactable);
         Click(screens[1].button);
         Assert.Equal(C, manager.GetScreenId());
+        summary.Set();
+        Assert.Equal("The screen", chapters[1].chapter.screens[1].controller.screenTitle.text);
     }
 
     static Cond If(Cond.Type type, ActionData action = null, string screen = "", bool result = true)
