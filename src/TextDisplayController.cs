@@ -46,8 +46,10 @@ public class TextDisplayController : MonoBehaviour
     internal void DisplayText(string text)
     {
         // The entry is set before activation so that OnEnable, if the object was inactive, loads
-        // the new text.
+        // the new text; an object already active gets no OnEnable and loads it here.
         textEntry = text;
+        if (gameObject.activeInHierarchy)
+            OnEnable();
         gameObject.SetActive(true);
         if (displayAtOnce)
             dialogueText.ShowEverythingWithoutAnimation();

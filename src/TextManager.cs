@@ -283,7 +283,8 @@ public class TextManager : MonoBehaviour
         if (texts == null || texts.Count == 0)
         {
             Debug.LogError("Dictionnary null. was it instanciated?");
-            if (LoadDictionnary())
+            // A data file without keys loads an empty dictionary again, so no second try.
+            if (LoadDictionnary() && texts.Count > 0)
             {
                 return this._GetValue(key);
             }

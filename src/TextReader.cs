@@ -100,12 +100,13 @@ public class TextReader : MonoBehaviour
     public void Read(System.Action onEndAction)
     {
         over = false;
-        StartCoroutine("Reader");
         onReadingStops = onEndAction;
+        StartCoroutine("Reader");
     }
 
     public void ShowEverythingWithoutAnimation()
     {
+        StopCoroutine("Reader");
         over = true;
         reading = false;
         display.text = baseText;

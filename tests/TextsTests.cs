@@ -86,6 +86,10 @@ public class TextsTests : TestWorld
         Assert.True(TextManager.KeyExists("title"));
         Assert.Same(manager, TextManager.INSTANCE);
         Assert.Equal("Ca etait deja", TextManager.RemoveDiacritics("Ça était déjà"));
+
+        manager.dataFile.allTexts.keys.Clear();
+        manager.LoadDictionnary();
+        Assert.Equal("title", TextManager.GetValue("title"));
     }
 
     [Fact]
@@ -100,7 +104,8 @@ public class TextsTests : TestWorld
         bool over = false;
         controller.onDialogueOver.AddListener(() => over = true);
 
-        typeof(TextDisplayController).GetMethod("DisplayText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, new object[] { "bold" });
+        MethodInfo display = typeof(TextDisplayController).GetMethod("DisplayText", BindingFlags.Instance | BindingFlags.NonPublic);
+        display.Invoke(controller, new object[] { "bold" });
         var shown = new List<string>();
         Assert.True(StepUntil(() => { shown.Add(reader.display.text); return reader.over; }, 0.02f));
         Assert.Contains("<b>Hel</b>", shown);
@@ -109,6 +114,9 @@ public class TextsTests : TestWorld
         Assert.False(over);
         controller.NextEntry();
         Assert.True(over);
+        controller.displayAtOnce = true;
+        display.Invoke(controller, new object[] { "title" });
+        Assert.Equal("Summer", reader.display.text);
 
         Assert.Equal("<b>Hel</b>", "<b>Hello</b> world".RichTextSubString(3));
         Assert.Equal("<color=#f00>a<i>b</i></color>", "<color=#f00>a<i>bc</i></color>d".RichTextSubString(2));
@@ -141,7 +149,11 @@ public class TextsTests : TestWorld
         reader.display.text = "title";
         reader.ConvertDisplayText();
         Assert.Equal("Été", reader.display.text);
+        reader.Read();
+        Engine.Step(0.1f);
         reader.ShowEverythingWithoutAnimation();
+        Steps(10);
         Assert.Equal("abcdefghijk ", reader.display.text);
+        Assert.Equal(1, stops);
     }
 }
