@@ -218,9 +218,8 @@ public class SaveDataManager : MonoBehaviour
             };
         
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + "/SavesInfos.asf", FileMode.OpenOrCreate);
-            bf.Serialize(file, currentSaveDatas);
-            file.Close();
+            using (FileStream file = File.Open(Application.persistentDataPath + "/SavesInfos.asf", FileMode.OpenOrCreate))
+                bf.Serialize(file, currentSaveDatas);
         
             UnityEngine.Debug.Log("Save data complete");
             
@@ -283,9 +282,8 @@ public class SaveDataManager : MonoBehaviour
             }
 
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + "/SavesInfos.asf", FileMode.OpenOrCreate);
-            bf.Serialize(file, currentSaveDatas);
-            file.Close();
+            using (FileStream file = File.Open(Application.persistentDataPath + "/SavesInfos.asf", FileMode.OpenOrCreate))
+                bf.Serialize(file, currentSaveDatas);
 
             UnityEngine.Debug.Log("Save data complete");
             return true;
@@ -321,9 +319,8 @@ public class SaveDataManager : MonoBehaviour
             }
 
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + "/GlobalInfos.asf", FileMode.OpenOrCreate);
-            bf.Serialize(file, globalSaveDatas);
-            file.Close();
+            using (FileStream file = File.Open(Application.persistentDataPath + "/GlobalInfos.asf", FileMode.OpenOrCreate))
+                bf.Serialize(file, globalSaveDatas);
 
             UnityEngine.Debug.Log("Save data complete");
         }
@@ -343,9 +340,8 @@ public class SaveDataManager : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
-            FileStream file = File.Open(Application.persistentDataPath + "/SavesInfos.asf", FileMode.Open);
-            currentSaveDatas = (UserSaveDatas) bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = File.Open(Application.persistentDataPath + "/SavesInfos.asf", FileMode.Open))
+                currentSaveDatas = (UserSaveDatas) bf.Deserialize(file);
             
             saveDataLoaded = true;
             
