@@ -31,6 +31,12 @@ public class SpriteWhiteAnimController : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // The copy made in Awake belongs to this image alone.
+        Destroy(img.material);
+    }
+
     public void SetWhiteValue(float value)
     {
         // Values outside 0..1 are clamped.
