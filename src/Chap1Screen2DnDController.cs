@@ -64,24 +64,24 @@ public class Chap1Screen2DnDController : DnDAssociationController
 
     void Start()
     {
-        List<Transform> sybILings = new List<Transform>();
+        List<Transform> siblings = new List<Transform>();
         // set the start dnd blocks randomly
         foreach (var association in associations)
         {
-            sybILings.Add(association.draggable.originalDrop.transform);
+            siblings.Add(association.draggable.originalDrop.transform);
         }
         foreach (var fake in fakes)
         {
-            sybILings.Add(fake.draggable.originalDrop.transform);
+            siblings.Add(fake.draggable.originalDrop.transform);
         }
 
         // Random.Range with ints excludes the upper bound, so indices stay within 0..Count-1. Each
         // block is moved only among the children of its own parent.
         for (int i = 0; i < 2; i++)
         {
-            foreach (var trans in sybILings)
+            foreach (var trans in siblings)
             {
-                trans.SetSiblingIndex(Random.Range(0, sybILings.Count));
+                trans.SetSiblingIndex(Random.Range(0, siblings.Count));
             }
         }
        

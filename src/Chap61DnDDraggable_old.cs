@@ -21,10 +21,10 @@ public class Chap61DnDDraggable_old : DnDDraggable {
     public DnDDropable targetDrop;
 	public Text draggableText;
 
-    internal override void Set(DnDController.Element elemnt) {
-        Set(elemnt.dragText);
-        Set(elemnt.dragSprite);
-        SetSecondary(elemnt.dragSprite);
+    internal override void Set(DnDController.Element element) {
+        Set(element.dragText);
+        Set(element.dragSprite);
+        SetSecondary(element.dragSprite);
     }
 
 	internal void SetSecondary(Sprite sprite) {

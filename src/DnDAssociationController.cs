@@ -207,9 +207,9 @@ public class DnDAssociationController : MonoBehaviour
     {
         bool good = true;
         // Any association whose draggable is not on its own dropable makes the whole answer wrong.
-        foreach (Association associations in associations)
+        foreach (Association association in associations)
         {
-            if (associations.draggable.currentDrop != associations.dropable)
+            if (association.draggable.currentDrop != association.dropable)
             {
                 good = false;
                 break;

@@ -332,9 +332,9 @@ public class DnDController : MonoBehaviour
     {
         foreach(Category category in categories)
         {
-            foreach(DnDDraggable  dreagable in category.dropable.currentDragables)
+            foreach(DnDDraggable  dragable in category.dropable.currentDragables)
             {
-                dreagable.DisableHighlight();
+                dragable.DisableHighlight();
             }
         }
 
@@ -357,13 +357,13 @@ public class DnDController : MonoBehaviour
 
         foreach(Category category in categories)
         {
-            foreach(DnDDraggable  dreagable in category.dropable.currentDragables)
+            foreach(DnDDraggable  dragable in category.dropable.currentDragables)
             {
                 dragableFoundInDrop = false;
 
                 foreach(Element element in category.elements)
                 {
-                    if(dreagable == element.draggable)
+                    if(dragable == element.draggable)
                     {
                         dragableFoundInDrop = true;
                         break;
@@ -372,12 +372,12 @@ public class DnDController : MonoBehaviour
 
                 if(!dragableFoundInDrop) 
                 {
-                    dreagable.ResetPositionToOriginal();
-                    dreagable.Highlight(false);
+                    dragable.ResetPositionToOriginal();
+                    dragable.Highlight(false);
                     
-                    if(!toDestroy.ContainsKey(dreagable))
+                    if(!toDestroy.ContainsKey(dragable))
                     {
-                        toDestroy.Add(dreagable, category);
+                        toDestroy.Add(dragable, category);
                     }
                 }
             }
@@ -404,30 +404,30 @@ public class DnDController : MonoBehaviour
         //Ajoute sur et supprime les mauvaises réponses posées
         foreach(Category category in categories)
         {
-            foreach(DnDDraggable  dreagable in category.dropable.currentDragables)
+            foreach(DnDDraggable  dragable in category.dropable.currentDragables)
             {
-                dreagable.DisableHighlight();
+                dragable.DisableHighlight();
                 
                 dragableFoundInDrop = false;
 
                 foreach(Element element in category.elements)
                 {
-                    if(dreagable == element.draggable)
+                    if(dragable == element.draggable)
                     {
                         dragableFoundInDrop = true;
-                        dreagable.Highlight(true);
+                        dragable.Highlight(true);
                         break;
                     }                
                 }
 
                 if(!dragableFoundInDrop) 
                 {
-                    dreagable.ResetPositionToOriginal();
-                    dreagable.Highlight(false);
+                    dragable.ResetPositionToOriginal();
+                    dragable.Highlight(false);
 
-                    if(!toDestroy.ContainsKey(dreagable))
+                    if(!toDestroy.ContainsKey(dragable))
                     {
-                        toDestroy.Add(dreagable, category);
+                        toDestroy.Add(dragable, category);
                     }
                 }
             }

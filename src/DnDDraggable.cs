@@ -88,11 +88,11 @@ public class DnDDraggable : Draggable
         drop.SetDraggable(this);
     }
 
-    internal virtual void Set(DnDController.Element elemnt)
+    internal virtual void Set(DnDController.Element element)
     {
-        Set(elemnt.dragText);
+        Set(element.dragText);
 
-        Set(elemnt.dragSprite);
+        Set(element.dragSprite);
     }
 
     internal void Set(DnDAssociationController.Fake fake)

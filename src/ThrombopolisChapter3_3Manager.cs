@@ -23,9 +23,9 @@ public class ThrombopolisChapter3_3Manager : MonoBehaviour {
     public void Checked(int index)
     {
         reps[index] = true;
-        foreach (bool _r in reps)
+        foreach (bool rep in reps)
         {
-            if (!_r)
+            if (!rep)
                 return;
         }
 
