@@ -35,7 +35,7 @@ public class Chap23Screen1DnDDraggable : DnDDraggable
     public override void SetDropArea(DropArea drop)
     {
         // Exact type match: a subclass of `DnDDropable` does not become the current drop.
-        if (drop.GetType() == (typeof(DnDDropable)))
+        if (drop.GetType() == typeof(DnDDropable))
         {
             parentToReturnTo = drop.placeHolder;
             currentDropArea = drop;

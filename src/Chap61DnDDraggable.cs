@@ -64,7 +64,7 @@ public class Chap61DnDDraggable : DnDAssociationDraggable {
             parentToReturnTo = drop.placeHolder;
             currentDropArea = drop;
             currentDrop = (DnDAssociationDropable)drop;
-            if (((DnDAssociationDropable)drop).GetComponent<DnDAssociationDropable>().controller) {
+            if (drop.GetComponent<DnDAssociationDropable>().controller) {
                 DisableDragged();
             }
         }

@@ -60,7 +60,7 @@ public class Chap62DnDDraggable : DnDAssociationDraggable {
             parentToReturnTo = drop.placeHolder;
             currentDropArea = drop;
             currentDrop = (DnDAssociationDropable)drop;
-            if (((DnDAssociationDropable)drop).GetComponent<DnDAssociationDropable>().controller) {
+            if (drop.GetComponent<DnDAssociationDropable>().controller) {
                 DisableDragged();
             }
         }

@@ -74,7 +74,7 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     internal static bool IsActionDone(ActionData actionToHave)
     {
-        if ((bool) instance && (bool) actionToHave)
+        if (instance && actionToHave)
             return instance.actionsMade.Contains(actionToHave.id);
         else return false;
     }
@@ -84,26 +84,26 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     internal static void AddActionDone(ActionData actionToAdd)
     {
-        if ((bool) instance && (bool) actionToAdd && IsActionDone(actionToAdd) == false)
+        if (instance && actionToAdd && IsActionDone(actionToAdd) == false)
             instance.actionsMade.Add(actionToAdd.id);
     }
     
     internal static bool IsDailyActionDone(ActionData actionToHave)
     {
-        if ((bool) instance && (bool) actionToHave)
+        if (instance && actionToHave)
             return instance.dailyActionsMade.Contains(actionToHave.id);
         else return false;
     }
     
     internal static void AddDailyActionDone(ActionData actionToAdd)
     {
-        if ((bool) instance && actionToAdd != null && IsDailyActionDone(actionToAdd) == false)
+        if (instance && actionToAdd != null && IsDailyActionDone(actionToAdd) == false)
             instance.dailyActionsMade.Add(actionToAdd.id);
     }
     
     internal static void ClearDailyActions()
     {
-        if ((bool) instance)
+        if (instance)
             instance.dailyActionsMade.Clear();
     }
     
@@ -112,7 +112,7 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     internal static void AddActionCounter(ActionData actionToAdd)
     {
-        if ((bool) instance && (bool) actionToAdd)
+        if (instance && actionToAdd)
         {
             if (instance.counters.ContainsKey(actionToAdd.id) == false)
                 instance.counters.Add(actionToAdd.id, 0);
@@ -123,7 +123,7 @@ public class PlayerManager : MonoBehaviour
     
     internal static void SetActionCounter(ActionData actionToAdd, int value)
     {
-        if ((bool) instance && (bool) actionToAdd)
+        if (instance && actionToAdd)
         {
             if (instance.counters.ContainsKey(actionToAdd.id) == false)
                 instance.counters.Add(actionToAdd.id, value);
@@ -138,7 +138,7 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     internal static int GetActionCounter(ActionData actionToAdd)
     {
-        if ((bool) instance && (bool) actionToAdd && instance.counters.ContainsKey(actionToAdd.id))
+        if (instance && actionToAdd && instance.counters.ContainsKey(actionToAdd.id))
             return instance.counters[actionToAdd.id];
         else
             return -1;
@@ -150,7 +150,7 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     public static void SetPlayerAnswer(string questionnaryID, float result)
     {
-        if ((bool)instance)
+        if (instance)
         {
             if (instance.playerAnswers.ContainsKey(questionnaryID))
                 instance.playerAnswers[questionnaryID] = result;

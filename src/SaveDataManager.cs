@@ -104,7 +104,7 @@ public class SaveDataManager : MonoBehaviour
 
     void Awake()
     {
-        if ((instance != null))
+        if (instance != null)
         {
             Destroy(this.gameObject);
         } else {

@@ -317,7 +317,7 @@ public class ScreenQCMController : MonoBehaviour
     public void QCMEnded()
     {
         // The score is a ratio from 0 to 1. For example, 3 right out of 4 questions stores 0.75.
-        PlayerManager.SetPlayerAnswer(quizzID, ((float)nCorrectAnswers / (float)questions.Length));
+        PlayerManager.SetPlayerAnswer(quizzID, (float)nCorrectAnswers / questions.Length);
         validateAnswerBtn.gameObject.SetActive(false);
         nextQuestionBtn.gameObject.SetActive(false);
         onQuestionsOver.Invoke();

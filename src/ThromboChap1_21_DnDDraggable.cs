@@ -70,7 +70,7 @@ public class ThromboChap1_21_DnDDraggable : DnDAssociationDraggable
     public override void SetDropArea(DropArea drop)
     {
         // Exact type match: subclasses of `DnDAssociationDropable` are ignored.
-        if (drop.GetType() == (typeof(DnDAssociationDropable)))
+        if (drop.GetType() == typeof(DnDAssociationDropable))
         {
             parentToReturnTo = drop.placeHolder;
             currentDropArea = drop;
