@@ -52,8 +52,7 @@ public class DnDDraggable : Draggable
     /// </summary>
     public override void SetDropArea(DropArea drop)
     {
-        Type type = drop.GetType();
-        if(type == typeof(DnDDropable))
+        if(drop.GetType() == typeof(DnDDropable))
         {
             parentToReturnTo = drop.placeHolder;
             currentDropArea = drop;

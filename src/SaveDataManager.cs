@@ -257,13 +257,9 @@ public class SaveDataManager : MonoBehaviour
             if (PlayerManager.instance != null)
             {
                 currentSaveDatas.subsEnabled = PlayerManager.instance.subsEnabled;
-                
-                List<int> indexes = new List<int>();
-                indexes.Clear();
 
                 currentSaveDatas.actionsMade = PlayerManager.instance.actionsMade.ToArray();
 
-                indexes.Clear();
                 currentSaveDatas.dailyActionsMade = PlayerManager.instance.dailyActionsMade.ToArray();
 
                 currentSaveDatas.screenWatched = PlayerManager.instance.screensWatched.ToArray();

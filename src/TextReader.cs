@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using System.Collections.Generic;
 
 /// <summary>
 /// Reveals baseText one step at a time on the Text component, building each partial string with
@@ -141,9 +140,6 @@ public class TextReader : MonoBehaviour
     {
         reading = true;
        
-        List<char> chars = new List<char>();
-        chars.Add(' ');
-        chars.Add(' ');
         index = -1;
         float StartTime = Time.time;
         var maker = new RichTextSubstringHelper.RichTextSubStringMaker(baseText);
