@@ -112,7 +112,7 @@ public class Chap21DnDDraggable : DnDDraggable {
     /// and lets the item receive raycasts again.
     /// </summary>
     public override void OnEndDrag(PointerEventData eventData) {
-        // [ADD] if not dragged by the player, don't do anything
+        // if not dragged by the player, don't do anything
         if (!isDragged) {
             return;
         }

@@ -86,7 +86,7 @@ public class Chap24DnDDraggable : DnDAssociationDraggable {
     /// class.
     /// </summary>
     public override void OnEndDrag(PointerEventData eventData) {
-        // [ADD] if not dragged by the player, don't do anything
+        // if not dragged by the player, don't do anything
         if (!isDragged) {
             return;
         }

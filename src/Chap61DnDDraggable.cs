@@ -113,7 +113,7 @@ public class Chap61DnDDraggable : DnDAssociationDraggable {
     /// area.
     /// </summary>
     public override void OnEndDrag(PointerEventData eventData) {
-        // [ADD] if not dragged by the player, don't do anything
+        // if not dragged by the player, don't do anything
         if (!isDragged) {
             return;
         }

@@ -95,7 +95,7 @@ public class Chap61DnDDraggable_old : DnDDraggable {
         draggableText.text = TextManager.GetValue(text);
     }
     public override void OnEndDrag(PointerEventData eventData) {
-        // [ADD] if not dragged by the player, don't do anything
+        // if not dragged by the player, don't do anything
         if (!isDragged) {
             return;
         }

@@ -107,7 +107,7 @@ public class Chap62DnDDraggable : DnDAssociationDraggable {
     /// Shadow returns only over a drop without a controller.
     /// </summary>
     public override void OnEndDrag(PointerEventData eventData) {
-        // [ADD] if not dragged by the player, don't do anything
+        // if not dragged by the player, don't do anything
         if (!isDragged) {
             return;
         }

@@ -58,7 +58,7 @@ public class ImmunopolisChapter1_3 : MonoBehaviour {
 		centerImageButton.GetComponent<StartVoiceOver>().voicesOver = organes[index].voicesOver;
 	}
 
-	// [ADD] show the text of the organ currently under the center button
+	// show the text of the organ currently under the center button
 	public void Loaded () {
         organes[index].textController.MetroOn();
     }
