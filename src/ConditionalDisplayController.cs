@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using Sirenix.OdinInspector;
 
 /// <summary>
 /// Evaluates an OR of AND groups of conditions, then toggles this object or its Selectable and
@@ -30,19 +31,19 @@ public class ConditionalDisplayController : MonoBehaviour
         public Type type;
         public int id;
         // Action Done
-        [Sirenix.OdinInspector.ShowIf("type", ConditionalDisplayController.Condition.Type.ActionDone, true)]
+        [ShowIf("type", Type.ActionDone, true)]
         public ActionData actionToTest;
         public bool actionResult = true;
         // Action count
-        [Sirenix.OdinInspector.ShowIf("type", ConditionalDisplayController.Condition.Type.ActionCount, true)]
+        [ShowIf("type", Type.ActionCount, true)]
         public ActionCount actionCountType;
-        [Sirenix.OdinInspector.ShowIf("type", ConditionalDisplayController.Condition.Type.ActionCount, true)]
+        [ShowIf("type", Type.ActionCount, true)]
         public int actionCountBaseValue;
         // screenWatched
-        [Sirenix.OdinInspector.ShowIf("type", ConditionalDisplayController.Condition.Type.screenWatched, true)]
+        [ShowIf("type", Type.screenWatched, true)]
         public AssetReferenceGameObject screenWatchedReference;
         // fromScreen
-        [Sirenix.OdinInspector.ShowIf("type", ConditionalDisplayController.Condition.Type.fromScreen, true)]
+        [ShowIf("type", Type.fromScreen, true)]
         public AssetReferenceGameObject fromScreenWatchedReference;
 
         /// <summary>

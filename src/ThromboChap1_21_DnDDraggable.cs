@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class ThromboChap1_21_DnDDraggable : DnDAssociationDraggable
 {
-    public UnityEngine.UI.Image dragImageSecondary;
+    public Image dragImageSecondary;
     public GameObject droppedView;
     public GameObject draggedView;
     public GameObject shadow;

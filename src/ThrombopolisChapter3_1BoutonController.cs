@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 public class ThrombopolisChapter3_1BoutonController : MonoBehaviour
 {
@@ -15,13 +16,13 @@ public class ThrombopolisChapter3_1BoutonController : MonoBehaviour
     public void ChangeColor(bool up)
     {
         if (up)
-            GetComponent<UnityEngine.UI.Image>().color = selectedColor;
+            GetComponent<Image>().color = selectedColor;
         else
-            GetComponent<UnityEngine.UI.Image>().color = new Color(255,255,255,255);
+            GetComponent<Image>().color = new Color(255,255,255,255);
     }
 
     public void SetRepColor()
     {
-        GetComponent<UnityEngine.UI.Image>().color = repColor;
+        GetComponent<Image>().color = repColor;
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -6,7 +7,7 @@ public class ThrombopolisChapter3_2Manager : MonoBehaviour {
     public UnityEvent onGoodAnswer;
     public UnityEvent onBadAnswer;
 
-    System.Collections.Generic.List<bool> reps = new System.Collections.Generic.List<bool>();
+    List<bool> reps = new List<bool>();
 
     void Start()
     {
@@ -32,7 +33,7 @@ public class ThrombopolisChapter3_2Manager : MonoBehaviour {
     public void SetRep(int rep)
     {
         // Rebuilding the list keeps exactly one choice true; an index outside 0 to 2 throws.
-        reps = new System.Collections.Generic.List<bool>();
+        reps = new List<bool>();
         reps.Add(false);
         reps.Add(false);
         reps.Add(false);

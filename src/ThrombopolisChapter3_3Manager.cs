@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -6,7 +7,7 @@ public class ThrombopolisChapter3_3Manager : MonoBehaviour {
 
     [SerializeField] StartVoiceOver endVoiceOver;
     
-    System.Collections.Generic.List<bool> reps = new System.Collections.Generic.List<bool>();
+    List<bool> reps = new List<bool>();
 
     void Start()
     {

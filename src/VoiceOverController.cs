@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Sirenix.OdinInspector;
 
 //gère l'affichage du dialogue décrivant le contexte.
 public class VoiceOverController : MonoBehaviour
@@ -17,11 +18,11 @@ public class VoiceOverController : MonoBehaviour
     public UnityEvent onDialogueOver;
 
     //les infos à relier dans l'editeur
-    [Sirenix.OdinInspector.FoldoutGroup("structure")]
+    [FoldoutGroup("structure")]
     public TextReader dialogueText;
-    [Sirenix.OdinInspector.FoldoutGroupAttribute("structure")]
+    [FoldoutGroup("structure")]
     public Animator dialogueBoxAnimator;
-    [Sirenix.OdinInspector.FoldoutGroupAttribute("structure")]
+    [FoldoutGroup("structure")]
     public Toggle enablingToggle;
     int playIndex;
     bool displayed;
