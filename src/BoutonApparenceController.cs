@@ -10,6 +10,6 @@ public class BoutonApparenceController : MonoBehaviour
         if (up)
             transform.localScale = new Vector3(1.2f, 1.2f, 1f);
         else
-            transform.localScale = new Vector3(1f, 1f, 1f);
+            transform.localScale = Vector3.one;
     }
 }
