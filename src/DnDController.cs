@@ -352,7 +352,7 @@ public class DnDController : MonoBehaviour
     {
         bool dragableFoundInDrop;
         //We use this to avoid modifying the drop dragable lists while looping on dragable in drops 
-        Dictionary<DnDDraggable, DnDController.Category> toDestroy = new Dictionary<DnDDraggable, DnDController.Category>();
+        Dictionary<DnDDraggable, Category> toDestroy = new Dictionary<DnDDraggable, Category>();
 
 
         foreach(Category category in categories)
@@ -383,7 +383,7 @@ public class DnDController : MonoBehaviour
             }
         }
 
-        foreach(KeyValuePair<DnDDraggable, DnDController.Category> keyValuePair in toDestroy)
+        foreach(KeyValuePair<DnDDraggable, Category> keyValuePair in toDestroy)
         {
             // Removal happens after the loops; removing during enumeration of currentDragables
             // would throw.
@@ -399,7 +399,7 @@ public class DnDController : MonoBehaviour
     {
         bool dragableFoundInDrop;
         //We use this to avoid modifying the drop dragable lists while looping on dragable in drops 
-        Dictionary<DnDDraggable, DnDController.Category> toDestroy = new Dictionary<DnDDraggable, DnDController.Category>(); 
+        Dictionary<DnDDraggable, Category> toDestroy = new Dictionary<DnDDraggable, Category>(); 
     
         //Ajoute sur et supprime les mauvaises réponses posées
         foreach(Category category in categories)
@@ -433,7 +433,7 @@ public class DnDController : MonoBehaviour
             }
         }
 
-        foreach(KeyValuePair<DnDDraggable, DnDController.Category> keyValuePair in toDestroy)
+        foreach(KeyValuePair<DnDDraggable, Category> keyValuePair in toDestroy)
         {
             keyValuePair.Value.dropable.RemoveCurrentDraggable(keyValuePair.Key);
         }

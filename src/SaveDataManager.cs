@@ -221,7 +221,7 @@ public class SaveDataManager : MonoBehaviour
             using (FileStream file = File.Open(Application.persistentDataPath + "/SavesInfos.asf", FileMode.OpenOrCreate))
                 bf.Serialize(file, currentSaveDatas);
         
-            UnityEngine.Debug.Log("Save data complete");
+            Debug.Log("Save data complete");
             
             instance.LoadSaveData();
             initialized = true;
@@ -281,7 +281,7 @@ public class SaveDataManager : MonoBehaviour
             using (FileStream file = File.Open(Application.persistentDataPath + "/SavesInfos.asf", FileMode.OpenOrCreate))
                 bf.Serialize(file, currentSaveDatas);
 
-            UnityEngine.Debug.Log("Save data complete");
+            Debug.Log("Save data complete");
             return true;
         }
         catch (Exception e)
@@ -318,7 +318,7 @@ public class SaveDataManager : MonoBehaviour
             using (FileStream file = File.Open(Application.persistentDataPath + "/GlobalInfos.asf", FileMode.OpenOrCreate))
                 bf.Serialize(file, globalSaveDatas);
 
-            UnityEngine.Debug.Log("Save data complete");
+            Debug.Log("Save data complete");
         }
         catch
         {

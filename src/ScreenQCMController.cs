@@ -101,7 +101,7 @@ public class ScreenQCMController : MonoBehaviour
     //pour l'anim animator
     public void SetNextQuestion()
     {
-        UnityEngine.Debug.Log("SetNextQuestion");
+        Debug.Log("SetNextQuestion");
         //reset le nombre de tentatives
         nTries = 0;
         playIndex++;

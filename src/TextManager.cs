@@ -344,7 +344,7 @@ public class TextManager : MonoBehaviour
         // NonSpacingMark characters keeps only the base, and FormC recomposes what remains, e.g.
         // "é" becomes "e".
         var normalizedString = text.Normalize(NormalizationForm.FormD);
-        var stringBuilder = new System.Text.StringBuilder();
+        var stringBuilder = new StringBuilder();
 
         foreach (var c in normalizedString)
         {
